@@ -7,6 +7,7 @@ using EnvDTE80;
 
 using EventArgs = System.EventArgs;
 using Microsoft.Win32;
+using Microsoft.VisualStudio.CommandBars;
 
 namespace Bralerix.AddIns.VisualStudio.NativeObjectBrowser
 {
@@ -189,6 +190,19 @@ namespace Bralerix.AddIns.VisualStudio.NativeObjectBrowser
 
             WriteLine(string.Format("Welcome to the {0}", PaneName));
             WriteLine(@"");
+        }
+
+        public static void InitializeCommandBars()
+        {
+            object[] ContextGuids = new object[] { };
+            Command BrowserCommand = ((Commands2)ApplicationObject.Commands).AddNamedCommand2(AddInInstance,
+                Actions.ShowNativeObjectBrowserWindow.ToString(), "Native Object Browser", "Native Object Browser", true, 59, ref ContextGuids,
+                (int)(vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusEnabled),
+                (int)vsCommandStyle.vsCommandStylePictAndText, vsCommandControlType.vsCommandControlTypeButton);
+
+            // The command goes on the menu bar's Tools menu.
+            CommandBarPopup ToolsPopup = (CommandBarPopup)((CommandBars)ApplicationObject.CommandBars)["MenuBar"].Controls["Tools"];
+            BrowserCommand.AddControl(ToolsPopup.CommandBar, 1);
         }
 
         public static void WriteLine(string message)
